@@ -1,0 +1,38 @@
+using FishTools;
+using FishTools.EasyUI;
+using UnityEngine;
+using UnityEngine.Events;
+using static MG.Camera_Control;
+
+public class Prop_Bullet : PropItem
+{
+    public PropPath path;
+    public float weight = 1;
+
+    public UnityAction action;
+    void Awake()
+    {
+        action = () =>
+        {
+            AddCount(-1);
+        };
+    }
+
+    public override void Use(CharacterEntity entity)
+    {
+        var obj = path.GetEntity(data, entity.transform.parent);
+        obj.transform.position = entity.transform.position;
+        var bullet = obj.GetComponent<BulletObj>();
+        if (bullet.costPoint > Round.activeRound.remain_point) { return; }
+        if (data.Count <= 0) { return; }
+        bullet.onShootEvent.RemoveListener(action);
+        bullet.onShootEvent.AddListener(action);
+        bullet.InitReady(entity.data.power, weight);
+        entity.CloseBag();
+    }
+
+    public void TakeCount()
+    {
+
+    }
+}

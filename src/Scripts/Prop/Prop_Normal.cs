@@ -1,0 +1,10 @@
+using FishTools.EasyUI;
+using UnityEngine;
+
+public class Prop_Normal : PropItem
+{
+    public override void Use()
+    {
+
+    }
+}
