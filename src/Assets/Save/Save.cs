@@ -8,7 +8,6 @@ using TMPro;
 using UnityEngine.UI;
 using System.IO;
 using System;
-using FishTools.EasyInput;
 
 public class Save : BaseSingletonMono<Save>, IFastTag<Save>
 {

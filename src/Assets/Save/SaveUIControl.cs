@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine.UI;
 using System.IO;
 using System.Collections.Generic;
-using FishTools.EasyInput;
+using FishTools.SaveTool;
 using FishTools.EasyUI;
 
 public class SaveUIControl : MonoBehaviour

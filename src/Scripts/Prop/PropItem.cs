@@ -2,10 +2,6 @@ using FishTools.EasyUI;
 using TMPro;
 using UnityEngine;
 
-public interface IPropUse
-{
-    public void Use();
-}
 public abstract class PropItem : BaseItem<PropDATA, PropType>, IPropUse
 {
     public PropTag prop_tag;

@@ -1,6 +1,5 @@
 using FishTools;
 using FishTools.EasyUI;
-using MG;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -33,7 +32,7 @@ public class Prop_Block : PropItem
 
     public void OnSetAction(GameObject obj)
     {
-        Round.activeRound.Action();
+        Round.activeRound.Action(obj.GetComponent<IRoundAction>(), obj.GetComponent<IRoundAction>().Cost);
         AddCount(-1);
         if (Round.activeRound.remain_point <= 0 || data.Count <= 0)
         {

@@ -2,7 +2,6 @@ using FishTools;
 using FishTools.EasyUI;
 using UnityEngine;
 using UnityEngine.Events;
-using static MG.Camera_Control;
 
 public class Prop_Bullet : PropItem
 {

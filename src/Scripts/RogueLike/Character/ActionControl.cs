@@ -1,6 +1,5 @@
 using FishTools;
 using FishTools.EasyUI;
-using MG;
 using TMPro;
 using UnityEngine;
 

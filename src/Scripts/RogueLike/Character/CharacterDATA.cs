@@ -1,7 +1,6 @@
 using System;
 using FishTools.EasyUI;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 [Serializable]
 public class CharacterDATA : BaseItemDATA<CharacterType>
