@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts the example afresh, with its own data folder, and drives it with the host's commands.</summary>
+public abstract class Play : IDisposable
+{
+    protected readonly string data = Path.Combine(Path.GetTempPath(), "sealegend-test-" + Guid.NewGuid().ToString("N"));
+    readonly StringWriter log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    protected Play()
+    {
+        Console.SetOut(log);
+        Host.Start(data);
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        if (Directory.Exists(data)) Directory.Delete(data, true);
+    }
+
+    protected string Log => log.ToString();
+    protected string Saves => Path.Combine(data, "Save");
+
+    protected string Do(params string[] commands) => string.Concat(commands.Select(Host.Run));
+
+    protected static GameObject Find(string name) => Host.Find(name);
+
+    protected static T Get<T>(string name) => Host.Find(name).GetComponent<T>();
+
+    /// <summary>The name of the active object whose name starts with prefix.</summary>
+    protected static string Named(string prefix) => Object.FindObjectsOfType<Transform>().First(t => t.name.StartsWith(prefix)).name;
+
+    /// <summary>A new game, chosen and loaded into "Game".</summary>
+    protected void NewGame()
+    {
+        Do("click btn_addnew");
+        Do("click " + Named("btn_save0_"), "click btn_load", "wait 0.2");
+    }
+}
