@@ -60,7 +60,8 @@ public static class Host
         if (g == null) return $"no active object: {name}\n";
         var button = g.GetComponent<Button>();
         if (button == null) g.SendMessage("OnMouseDown");
-        else if (button.IsActive() && button.IsInteractable()) button.onClick.Invoke();
+        else if (button.IsActive() && button.IsInteractable())
+            try { button.onClick.Invoke(); } catch (Exception e) { Debug.LogError(e); } // as Unity's event system does
         return "";
     }
 

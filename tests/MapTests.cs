@@ -9,7 +9,6 @@ using Xunit;
 public class MapTests : Play
 {
     static RoomManager RM => MG.room_manager;
-    static List<Room> Rooms => RM.graphUI.nodes.Values.Select(n => n.GetComponent<Room>()).ToList();
     static string Layout() => string.Join(",", Rooms.Select(r => r.node.NID + ":" + r.GetType().Name));
 
     void Reload(string seed = null)
@@ -18,13 +17,6 @@ public class MapTests : Play
         if (seed != null) File.WriteAllText(path, File.ReadAllText(path).Replace("\"default\"", $"\"{seed}\""));
         Host.Start(data);
         Do("click " + Named("btn_save0_"), "click btn_load", "wait 0.2");
-    }
-
-    Room Walk<T>() where T : Room
-    {
-        var room = Rooms.First(r => r is T && r.isAvailable);
-        Do("click " + room.name);
-        return room;
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -37,6 +38,20 @@ public abstract class Play : IDisposable
 
     /// <summary>The name of the active object whose name starts with prefix.</summary>
     protected static string Named(string prefix) => Object.FindObjectsOfType<Transform>().First(t => t.name.StartsWith(prefix)).name;
+
+    protected static List<Room> Rooms => MG.room_manager.graphUI.nodes.Values.Select(n => n.GetComponent<Room>()).ToList();
+
+    /// <summary>Clicks this very object (by its name and its place among the objects of that name).</summary>
+    protected string Click(Component c) =>
+        Do($"click {c.name}#{Object.FindObjectsOfType<Transform>().Where(t => t.name == c.name).ToList().IndexOf(c.transform) + 1}");
+
+    /// <summary>Clicks the first available room of that kind.</summary>
+    protected Room Walk<T>() where T : Room
+    {
+        var room = Rooms.First(r => r is T && r.isAvailable);
+        Do("click " + room.name);
+        return room;
+    }
 
     /// <summary>A new game, chosen and loaded into "Game".</summary>
     protected void NewGame()

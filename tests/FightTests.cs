@@ -1,0 +1,105 @@
+using System.Linq;
+using FishTools.EasyUI;
+using UnityEngine;
+using Xunit;
+
+// Jobs 9-13 and 17: setting up a fight, deploying, turns, the action panel, launching, damage.
+public class FightTests : Play
+{
+    protected static Round Player => MG.fight_chunk.rounds[0];
+    protected static Round Enemy => MG.fight_chunk.rounds[1];
+    protected static CharacterEntity Fighter(int n) => Object.FindObjectsOfType<CharacterEntity>()[n];
+    static string Turn => MG.fight_chunk.turnText.text;
+
+    /// <summary>A fight with two fighters (a Sailor and a Cook) and a crew member who stays home.</summary>
+    protected void StartFight()
+    {
+        NewGame();
+        foreach (var type in new[] { CharacterType.Sailor, CharacterType.Cook, CharacterType.Ghost })
+        {
+            var d = CharacterRule.Get_Random_Character(type);
+            d.isFight = type != CharacterType.Ghost;
+            MG.角色仓库.Hire(d);
+        }
+        Walk<R_Enemy>();
+        Do("click btn_start");
+    }
+
+    /// <summary>Places the fighter of a preview slot on the ground at x, then waits until the round goes on.</summary>
+    protected string Deploy(int slot, float x) => Do($"click 出战槽#{slot}", $"mouse {x} 2", "down 0", "up 0", "wait 3");
+
+    /// <summary>Readies a fighter from its action panel, then drags from it by (dx, dy) and lets go.</summary>
+    protected void Launch(CharacterEntity e, float dx, float dy)
+    {
+        var p = e.transform.position;
+        Click(e);
+        Do("click btn_move");
+        Click(e);
+        Do($"mouse {p.x} {p.y}", "down 0", $"mouse {p.x + dx} {p.y + dy}", "wait 0.1", "up 0", "wait 4");
+    }
+
+    [Fact]
+    public void LoadFightMakesBothRoundsWithTheirPanelsAndStartsThePlayer()
+    {
+        StartFight();
+        Assert.Equal(new[] { "回合_Player", "回合_Enemy" }, MG.fight_chunk.rounds.Select(r => r.name));
+        var mine = Get<Inventory_Character>("出战预览_Player").Items.Select(i => i.data.type);
+        Assert.Equal(new[] { CharacterType.Sailor, CharacterType.Cook }, mine);
+        Assert.Equal(MG.敌人角色仓库._data.items, Get<Inventory_Character>("出战预览_Enemy").Items.Select(i => i.data));
+        Assert.Equal("回合: 1\n当前: 回合_Player\n行动点:3", Turn);
+        var screen = Do("show");
+        Assert.Equal(4, screen.Split('\n').Count(l => l.Trim() == "出战槽 (0, 0) [button]"));
+        Assert.Equal(4, screen.Split('\n').Count(l => l.Trim() == "出战槽 (0, 0) [button: off]"));
+    }
+
+    [Fact]
+    public void DeployingPlacesOnFreeGroundOnlyAndSpendsTheCost()
+    {
+        StartFight();
+        Do("click 出战槽#1", "mouse 12 2", "wait 0.1");
+        var preview = Find("preview_Entity_Sailor").transform;
+        Do("mouse -3 3", "wait 0.1");
+        Assert.Equal(new Vector3(-3, 0.5f), preview.position);
+        Do("down 1", "up 1");
+        Assert.Null(Find("preview_Entity_Sailor"));
+        Do("click 出战槽#1", "mouse 12 2", "down 0", "up 0", "wait 0.1"); // nothing below: over the water
+        Assert.Empty(Object.FindObjectsOfType<CharacterEntity>());
+        Assert.Equal(3, Player.remain_point);
+        Do("click 出战槽#1", "mouse -3 2", "down 0", "up 0", "wait 0.3");
+        var sailor = Fighter(0);
+        Assert.Same(sailor.transform, MG.Camera_Control.vcamera.Follow); // zooming in on it
+        Assert.InRange(Camera.main.orthographicSize, 3, 4.5f);
+        Assert.Equal(new Vector3(-3, 0.5f), sailor.transform.position);
+        Assert.Same(Player.transform, sailor.transform.parent);
+        Assert.True(Get<Inventory_Character>("出战预览_Player").Slots[0].IsLocked);
+        Assert.Equal(2, Player.remain_point);
+        Do("wait 2", "key Alpha2", "mouse -3 3", "down 0", "up 0", "wait 0.1"); // on top of the Sailor
+        Assert.Single(Object.FindObjectsOfType<CharacterEntity>());
+        Assert.Equal(2, Player.remain_point);
+        Do("click 出战槽#1", "wait 0.2");
+        Assert.Same(sailor.transform, MG.Camera_Control.vcamera.Follow);
+        Do("key Space");
+        Assert.Null(MG.Camera_Control.vcamera.Follow);
+    }
+
+    [Fact]
+    public void RoundsTakeTurnsWhenTheirPointsAreSpent()
+    {
+        StartFight();
+        Deploy(1, -4);
+        Assert.Null(MG.Camera_Control.vcamera.Follow);
+        Assert.True(Player.isActive && !Player.isRunning);
+        Deploy(2, -2);
+        Assert.True(Player.isActive);
+        Launch(Fighter(0), -1, -1);
+        Assert.False(Player.isActive);
+        Assert.True(Enemy.isActive);
+        Assert.Equal("回合: 1\n当前: 回合_Enemy\n行动点:3", Turn);
+        Assert.False(Get<CanvasGroup>("出战预览_Player").interactable);
+        Assert.True(Get<CanvasGroup>("出战预览_Enemy").interactable);
+        Deploy(5, 4);
+        Deploy(6, 6);
+        Launch(Fighter(2), 1, -1);
+        Assert.Equal("回合: 2\n当前: 回合_Player\n行动点:3", Turn);
+    }
+}
