@@ -4,12 +4,13 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 9-13 and 17: setting up a fight, deploying, turns, the action panel, launching, damage.
-public class FightTests : Play
+/// <summary>A fight with two fighters of the crew against the enemy roster.</summary>
+public abstract class Fight : Play
 {
     protected static Round Player => MG.fight_chunk.rounds[0];
     protected static Round Enemy => MG.fight_chunk.rounds[1];
     protected static CharacterEntity Fighter(int n) => Object.FindObjectsOfType<CharacterEntity>()[n];
-    static string Turn => MG.fight_chunk.turnText.text;
+    protected static string Turn => MG.fight_chunk.turnText.text;
 
     /// <summary>A fight with two fighters (a Sailor and a Cook) and a crew member who stays home.</summary>
     protected void StartFight()
@@ -38,6 +39,10 @@ public class FightTests : Play
         Do($"mouse {p.x} {p.y}", "down 0", $"mouse {p.x + dx} {p.y + dy}", "wait 0.1", "up 0", "wait 4");
     }
 
+}
+
+public class FightTests : Fight
+{
     [Fact]
     public void LoadFightMakesBothRoundsWithTheirPanelsAndStartsThePlayer()
     {
@@ -101,5 +106,75 @@ public class FightTests : Play
         Deploy(6, 6);
         Launch(Fighter(2), 1, -1);
         Assert.Equal("回合: 2\n当前: 回合_Player\n行动点:3", Turn);
+    }
+}
+
+public class ActionTests : Fight
+{
+    [Fact]
+    public void ClickingAFighterOpensItsActionPanelThatFollowsIt()
+    {
+        StartFight();
+        Deploy(1, -3);
+        var sailor = Fighter(0);
+        Click(sailor);
+        var panel = Find(sailor.BagID);
+        Assert.NotNull(panel.GetComponent<ActionControl>());
+        sailor.TakeImpact(new Vector2(2, 3));
+        Do("wait 0.3");
+        Assert.Equal(sailor.transform.position, panel.transform.position);
+        Do("click btn_move");
+        Assert.Null(Find(sailor.BagID));
+        Do("down 1", "up 1", "click 出战槽#2", "mouse 2 2", "down 0", "up 0", "wait 0.1");
+        Click(sailor); // not while an action runs
+        Assert.Null(Find(sailor.BagID));
+    }
+
+    [Fact]
+    public void AReadiedFighterIsLaunchedAlongTheDragAndSpendsItsCost()
+    {
+        StartFight();
+        Deploy(1, -3);
+        var sailor = Fighter(0);
+        Click(sailor);
+        Do("click btn_move");
+        Assert.Equal(2, Object.FindObjectsOfType<LineRenderer>().Length); // the curve and the circle
+        Do("mouse -3 0.5", "down 1", "up 1");
+        Assert.Empty(Object.FindObjectsOfType<LineRenderer>());
+        Assert.Equal(2, Player.remain_point);
+        Assert.True(CharacterEntity.canOpenBag);
+        Click(sailor);
+        Do("click btn_move");
+        Click(sailor);
+        Do("down 0", "mouse -4 -0.5", "wait 0.1");
+        var curve = Object.FindObjectsOfType<LineRenderer>().First(l => l.positionCount == 31);
+        Assert.True(curve.positions[2].x > -3 && curve.positions[2].y > 0.5f); // up and right
+        Do("up 0", "wait 0.1");
+        Assert.True(sailor.GetComponent<Rigidbody2D>().velocity.x > 0 && sailor.GetComponent<Rigidbody2D>().velocity.y > 0);
+        Assert.Equal(1, Player.remain_point);
+        Do("wait 3");
+        Assert.True(sailor.transform.position.x > -1);
+        Assert.Equal(0.5f, sailor.transform.position.y, 3);
+        Assert.False(sailor.GetComponent<BulletObj>().IsAction);
+        sailor.GetComponent<BulletObj>().costPoint = 2;
+        Click(sailor);
+        Do("click btn_move");
+        Assert.False(sailor.GetComponent<BulletObj>().isReady);
+    }
+
+    [Fact]
+    public void DamageShrinksTheHealthBarThatFollowsTheFighter()
+    {
+        StartFight();
+        Deploy(1, -3);
+        var sailor = Fighter(0);
+        sailor.TakeDamage(5);
+        Do("wait 0.6");
+        Assert.Equal(15, sailor.data.curhp);
+        Assert.Equal(0.75f, sailor.healthBar.healthbar.transform.localScale.x, 3);
+        sailor.TakeImpact(new Vector2(3, 3));
+        Do("wait 0.5");
+        Assert.True(sailor.transform.position.x > -2);
+        Assert.Equal(sailor.transform.position + sailor.healthBar.offset, sailor.healthBar.transform.position);
     }
 }
