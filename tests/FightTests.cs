@@ -12,10 +12,11 @@ public abstract class Fight : Play
     protected static CharacterEntity Fighter(int n) => Object.FindObjectsOfType<CharacterEntity>()[n];
     protected static string Turn => MG.fight_chunk.turnText.text;
 
-    /// <summary>A fight with two fighters (a Sailor and a Cook) and a crew member who stays home.</summary>
-    protected void StartFight()
+    /// <summary>A fight with two fighters (a Sailor and a Cook), a crew member who stays home, and these props.</summary>
+    protected void StartFight(params (PropType type, int count)[] props)
     {
         NewGame();
+        foreach (var (type, count) in props) MG.道具仓库.AddProp(type, count);
         foreach (var type in new[] { CharacterType.Sailor, CharacterType.Cook, CharacterType.Ghost })
         {
             var d = CharacterRule.Get_Random_Character(type);
@@ -176,5 +177,110 @@ public class ActionTests : Fight
         Do("wait 0.5");
         Assert.True(sailor.transform.position.x > -2);
         Assert.Equal(sailor.transform.position + sailor.healthBar.offset, sailor.healthBar.transform.position);
+    }
+}
+
+public class BombTests : Fight
+{
+    static Inventory_Prop Bag => MG.道具仓库;
+    static BlockObj[] Boxes => Object.FindObjectsOfType<BlockObj>();
+
+    void StartFightWithProps(int fighters)
+    {
+        StartFight((PropType.bomb, 2), (PropType.box_1, 3), (PropType.banana, 1));
+        if (fighters > 0) Deploy(1, -4);
+        if (fighters > 1) Deploy(2, 4);
+    }
+
+    /// <summary>Readies the bomb from the Sailor's action panel, then drags from it by (dx, dy) and lets go.</summary>
+    void Throw(float dx, float dy)
+    {
+        Click(Fighter(0));
+        Do("click 行动道具槽#1");
+        var bomb = Object.FindObjectsOfType<BombTrigger>().Single();
+        var p = bomb.transform.position;
+        Click(bomb);
+        Do($"mouse {p.x} {p.y}", "down 0", $"mouse {p.x + dx} {p.y + dy}", "wait 0.1", "up 0");
+    }
+
+    [Fact]
+    public void ABombThrownFromTheActionPanelExplodesWhereItLands()
+    {
+        StartFightWithProps(2);
+        Click(Fighter(0));
+        var listed = Find(Fighter(0).BagID).GetComponentInChildren<Inventory_Prop>().Items.Select(i => (i.data.type, i.data.Count));
+        Assert.Equal(new[] { (PropType.bomb, 2), (PropType.box_1, 3) }, listed);
+        Throw(-0.3f, -0.3f);
+        Do("wait 0.3");
+        var blast = Object.FindObjectsOfType<BombEffect>().Single();
+        Assert.InRange(blast.transform.position.x, -4, -2.5f);
+        Assert.Equal(0.25f, blast.transform.position.y, 2);
+        Assert.Equal(18, Fighter(0).data.curhp);
+        Assert.True(Fighter(0).GetComponent<Rigidbody2D>().velocity.x < 0); // away from the blast
+        Assert.Equal(Fighter(1).data.maxhp, Fighter(1).data.curhp);
+        Assert.Equal(1, Bag.FindItemByType<PropItem>(PropType.bomb).data.Count);
+        Assert.True(Player.isRunning);
+        Do("wait 0.5");
+        Assert.Empty(Object.FindObjectsOfType<BombEffect>());
+        Assert.False(Enemy.isActive);
+        Do("wait 2");
+        Assert.True(Enemy.isActive); // a second after all settled: the bomb spent the last point
+
+    }
+
+    [Fact]
+    public void ABombInTheWaterExplodesTwoSecondsLater()
+    {
+        StartFightWithProps(1);
+        Fighter(0).transform.position = new Vector3(9, 0.5f);
+        Do("wait 0.1");
+        Throw(-1, -1);
+        Do("wait 1.5");
+        var bomb = Object.FindObjectsOfType<BombTrigger>().Single();
+        Assert.True(bomb.isDelayed && bomb.transform.position.x > 10);
+        Do("wait 1");
+        Assert.Empty(Object.FindObjectsOfType<BombEffect>()); // in the water since about 0.9 s
+        Do("wait 0.6");
+        Assert.Single(Object.FindObjectsOfType<BombEffect>());
+    }
+
+    [Fact]
+    public void BoxesArePlacedOneAPointUntilThePointsRunOut()
+    {
+        StartFightWithProps(1);
+        Click(Fighter(0));
+        Do("click 行动道具槽#2", "mouse 0 3", "wait 0.1");
+        Assert.NotNull(Find("preview_box_1"));
+        Do("down 0", "up 0", "wait 2.5");
+        Assert.Equal(1, Player.remain_point);
+        Do("mouse 2 3", "wait 0.1", "down 0", "up 0");
+        Assert.Equal(new[] { new Vector3(0, 0.5f), new Vector3(2, 0.5f) }, Boxes.Select(b => b.transform.position));
+        Assert.Equal(0, Player.remain_point);
+        Assert.Equal(1, Bag.FindItemByType<PropItem>(PropType.box_1).data.Count);
+        Assert.Null(Find("preview_box_1"));
+    }
+
+    [Fact]
+    public void ABlastHurtsAndPushesWhatIsInItsRadiusAwayFromIt()
+    {
+        StartFightWithProps(0);
+        var prefab = MG.道具仓库.path.GetEntityPrefab(PropType.box_1);
+        foreach (var x in new[] { -1f, 1f, 3.5f }) Object.Instantiate(prefab, new Vector3(x, 0.5f), Quaternion.identity);
+        var bomb = Object.Instantiate(MG.道具仓库.path.GetEntityPrefab(PropType.bomb), new Vector3(0, 0.25f), Quaternion.identity);
+        Do("wait 0.1");
+        bomb.GetComponent<BombTrigger>().Trigger();
+        Do("wait 0.02");
+        var (left, right, far) = (Boxes[0], Boxes[1], Boxes[2]);
+        Assert.Equal((2f, 2f, 4f), (left.health.field, right.health.field, far.health.field));
+        var (l, r) = (left.GetComponent<Rigidbody2D>().velocity, right.GetComponent<Rigidbody2D>().velocity);
+        Assert.True(l.x < 0 && l.y > 0 && r.x > 0 && r.y > 0);
+        Assert.Equal(Vector2.zero, far.GetComponent<Rigidbody2D>().velocity);
+        Do("wait 0.6");
+        Assert.Equal(0.5f, left.healthbar.transform.localScale.x, 3);
+        Assert.True(left.transform.position.x < -1);
+        bomb = Object.Instantiate(MG.道具仓库.path.GetEntityPrefab(PropType.bomb), left.transform.position, Quaternion.identity);
+        bomb.GetComponent<BombTrigger>().Trigger();
+        Do("wait 1");
+        Assert.False(left);
     }
 }

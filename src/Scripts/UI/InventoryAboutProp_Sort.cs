@@ -11,6 +11,11 @@ public class Inventory_PropSort : MonoBehaviour
     public PropTag prop_tag;
     public Inventory_Prop Source => FastTag<Inventory_Prop>.FindByID(source_fid);
 
+    void OnEnable()
+    {
+        Sort();
+    }
+
     public void Sort()
     {
         var source_data = Source.Get_Sorted_Data(prop_tag);
