@@ -288,6 +288,7 @@ namespace UnityEngine
             Input.axes.Clear();
             Time.timeScale = 1;
             quit = false;
+            cursor = null;
             nextScene = null;
             Build(firstScene);
         }
