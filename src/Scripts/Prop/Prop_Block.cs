@@ -25,7 +25,7 @@ public class Prop_Block : PropItem
         if (data.Count <= 0) { return; }
         var prop = path.GetEntityPrefab(data.type);
         Drawer.OnStart(prop, data.Count);
-        Drawer.onSetEvent.RemoveListener(OnSetAction);
+        Drawer.onSetEvent.RemoveAllListeners();
         Drawer.onSetEvent.AddListener(OnSetAction);
         entity.CloseBag();
     }

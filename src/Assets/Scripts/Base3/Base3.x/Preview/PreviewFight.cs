@@ -86,7 +86,7 @@ public class PreviewFight : MonoBehaviour
         }
         var prefab = pathConfig.GetEntityPrefab(_charaItem.data.type);
         drawer.OnStart(prefab);
-        drawer.onSetEvent.RemoveListener(OnSet);
+        drawer.onSetEvent.RemoveAllListeners();
         drawer.onSetEvent.AddListener(OnSet);
     }
 
