@@ -225,7 +225,8 @@ public class BombTests : Fight
         Assert.False(Enemy.isActive);
         Do("wait 2");
         Assert.True(Enemy.isActive); // a second after all settled: the bomb spent the last point
-
+        Do("click btn_leave", "wait 0.1");
+        Assert.Equal("1", Find("道具槽(Clone)#1").GetComponentInChildren<TMPro.TextMeshProUGUI>().text); // the bag, back on the map
     }
 
     [Fact]
@@ -258,6 +259,20 @@ public class BombTests : Fight
         Assert.Equal(0, Player.remain_point);
         Assert.Equal(1, Bag.FindItemByType<PropItem>(PropType.box_1).data.Count);
         Assert.Null(Find("preview_box_1"));
+    }
+
+    [Fact]
+    public void ACancelledPlacementLeavesNothingBehindForTheNext()
+    {
+        StartFightWithProps(1);
+        Do("click 出战槽#2", "mouse -2 2", "wait 0.1", "down 1", "up 1");
+        Click(Fighter(0));
+        Do("click 行动道具槽#2", "mouse 0 3", "wait 0.1", "down 0", "up 0", "wait 2.5");
+        Assert.DoesNotContain("Exception", Log);
+        Assert.Equal((1, 2), (Player.remain_point, Bag.FindItemByType<PropItem>(PropType.box_1).data.Count));
+        Do("down 1", "up 1", "click 出战槽#2", "mouse -2 2", "down 0", "up 0", "wait 0.1");
+        Assert.Equal((0, 2), (Player.remain_point, Bag.FindItemByType<PropItem>(PropType.box_1).data.Count));
+        Assert.Single(Boxes);
     }
 
     [Fact]
