@@ -161,7 +161,7 @@ namespace FishTools.SaveTool
             IO.File.WriteAllText(path, JsonUtility.ToJson(obj));
         }
 
-        public static T LoadFromJSON<T>(string path) => IO.File.Exists(path) ? JsonUtility.FromJson<T>(IO.File.ReadAllText(path)) : default;
+        public static T LoadFromJSON<T>(string path) => JsonUtility.FromJson<T>(IO.File.ReadAllText(path));
 
         public static void DeleteJSON(string path) { if (IO.File.Exists(path)) IO.File.Delete(path); }
     }

@@ -50,7 +50,8 @@ public class SaveMenuTests : Play
         Assert.Null(Find("RM"));
         Assert.NotNull(Find("SaveUI"));
         Assert.Null(Find("SaveOperation")); // the menu was built anew
-
+        Do("click btn_addnew");
+        Assert.NotNull(Find("btn_" + Path.GetFileNameWithoutExtension(Directory.GetFiles(Saves).Single())));
     }
 
     [Fact]
@@ -72,6 +73,8 @@ public class SaveMenuTests : Play
     [Fact]
     public void PauseResumeCursorAndQuit()
     {
+        var cursor = Resources.Load<Texture2D>(Scenes.Cursor);
+        Assert.Same(cursor, Engine.cursor); // set by "GameStart"
         NewGame();
         Do("click btn_pause");
         Assert.Equal(0, Time.timeScale);
@@ -80,9 +83,7 @@ public class SaveMenuTests : Play
         Assert.Equal(1, Time.timeScale);
         Assert.True(Scenes.settings.playerControl);
         Scenes.settings.SetCursorByPath("no/such/cursor");
-        Assert.Null(Engine.cursor);
-        Scenes.settings.SetCursorByPath(Scenes.Cursor);
-        Assert.Same(Resources.Load<Texture2D>(Scenes.Cursor), Engine.cursor);
+        Assert.Same(cursor, Engine.cursor);
         Do("click btn_quit");
         Assert.True(Engine.quit);
     }
