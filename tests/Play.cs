@@ -17,8 +17,8 @@ public abstract class Play : IDisposable
 
     protected Play()
     {
+        Host.Start(data); // after the last test's objects are gone, so what they log at their end is not this test's
         Console.SetOut(log);
-        Host.Start(data);
     }
 
     public void Dispose()
