@@ -1,11 +1,9 @@
 using System.Linq;
-using TMPro;
 using Xunit;
 
 // Jobs 3, 18, 19 and 20: the crew, the prop bag and the character rules.
 public class CrewTests : Play
 {
-    static string Text(string name) => Find(name).GetComponentInChildren<TextMeshProUGUI>().text;
     static Inventory_Character Crew => MG.角色仓库;
     static Inventory_Prop Bag => MG.道具仓库;
 

@@ -226,7 +226,7 @@ public class BombTests : Fight
         Do("wait 2");
         Assert.True(Enemy.isActive); // a second after all settled: the bomb spent the last point
         Do("click btn_leave", "wait 0.1");
-        Assert.Equal("1", Find("道具槽(Clone)#1").GetComponentInChildren<TMPro.TextMeshProUGUI>().text); // the bag, back on the map
+        Assert.Equal("1", Text("道具槽(Clone)#1")); // the bag, back on the map
     }
 
     [Fact]

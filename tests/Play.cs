@@ -36,6 +36,9 @@ public abstract class Play : IDisposable
 
     protected static T Get<T>(string name) => Host.Find(name).GetComponent<T>();
 
+    /// <summary>The text shown in that object (its own or its first child's).</summary>
+    protected static string Text(string name) => Find(name).GetComponentInChildren<TMPro.TextMeshProUGUI>().text;
+
     /// <summary>The name of the active object whose name starts with prefix.</summary>
     protected static string Named(string prefix) => Object.FindObjectsOfType<Transform>().First(t => t.name.StartsWith(prefix)).name;
 
