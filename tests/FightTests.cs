@@ -70,8 +70,10 @@ public class FightTests : Fight
         Assert.Null(Find("preview_Entity_Sailor"));
         Do("click 出战槽#1", "mouse 12 2", "down 0", "up 0", "wait 0.1"); // nothing below: over the water
         Assert.Empty(Object.FindObjectsOfType<CharacterEntity>());
+        Assert.NotNull(Find("preview_Entity_Sailor")); // still placing
+        Assert.All(Object.FindObjectsOfType<LineRenderer>(), l => Assert.Equal(-28, l.positions[1].y, 1)); // guide lines straight down
         Assert.Equal(3, Player.remain_point);
-        Do("click 出战槽#1", "mouse -3 2", "down 0", "up 0", "wait 0.3");
+        Do("mouse -3 2", "down 0", "up 0", "wait 0.3");
         var sailor = Fighter(0);
         Assert.Same(sailor.transform, MG.Camera_Control.vcamera.Follow); // zooming in on it
         Assert.InRange(Camera.main.orthographicSize, 3, 4.5f);
@@ -82,10 +84,13 @@ public class FightTests : Fight
         Do("wait 2", "key Alpha2", "mouse -3 3", "down 0", "up 0", "wait 0.1"); // on top of the Sailor
         Assert.Single(Object.FindObjectsOfType<CharacterEntity>());
         Assert.Equal(2, Player.remain_point);
-        Do("click 出战槽#1", "wait 0.2");
+        Do("click 出战槽#1", "wait 0.2"); // a locked slot, while the Cook is being placed
         Assert.Same(sailor.transform, MG.Camera_Control.vcamera.Follow);
         Do("key Space");
         Assert.Null(MG.Camera_Control.vcamera.Follow);
+        Do("mouse 1 2", "down 0", "up 0", "wait 0.1");
+        Assert.Equal((CharacterType.Sailor, CharacterType.Cook), (sailor.data.type, Fighter(1).data.type));
+        Assert.True(Get<Inventory_Character>("出战预览_Player").Slots[1].IsLocked);
     }
 
     [Fact]

@@ -81,11 +81,11 @@ public class PreviewDrawer : MonoBehaviour
         {
             var obj = Instantiate(set_object, placementPosition, Quaternion.identity);
             onSetEvent?.Invoke(obj);
-        }
-        number--;
-        if(number <= 0)
-        {
-            EndPlace();
+            number--;
+            if(number <= 0)
+            {
+                EndPlace();
+            }
         }
     }
 
@@ -181,6 +181,7 @@ public class PreviewDrawer : MonoBehaviour
         else
         {
             positions1[1] = startPos + Vector3.down * maxDistance;
+            positions2[1] = startPos + Vector3.down * maxDistance;
             LineColor(Color.red);
         }
         if(Input.GetMouseButton(1))

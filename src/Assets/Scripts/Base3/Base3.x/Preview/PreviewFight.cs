@@ -62,10 +62,10 @@ public class PreviewFight : MonoBehaviour
         {
             return;
         }
-        _charaItem = slot.IItem.gameObject.GetComponent<CharacterItem>();
+        var charaItem = slot.IItem.gameObject.GetComponent<CharacterItem>();
         if(slot.IsLocked)
         {
-            MG.Camera_Control.FollowMoveTo(_charaItem.entity.transform);
+            MG.Camera_Control.FollowMoveTo(charaItem.entity.transform);
             return;
         }
         if(!slot.IsActive() || !slot.IsInteractable())
@@ -76,14 +76,15 @@ public class PreviewFight : MonoBehaviour
         {
             return;
         }
-        if(_charaItem == null)
+        if(charaItem == null)
         {
             return;
         }
-        if(_charaItem.cost > round.remain_point)
+        if(charaItem.cost > round.remain_point)
         {
             return;
         }
+        _charaItem = charaItem;
         var prefab = pathConfig.GetEntityPrefab(_charaItem.data.type);
         drawer.OnStart(prefab);
         drawer.onSetEvent.RemoveAllListeners();
