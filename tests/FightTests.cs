@@ -212,9 +212,14 @@ public class BombTests : Fight
     public void ABombThrownFromTheActionPanelExplodesWhereItLands()
     {
         StartFightWithProps(2);
+        var bullet = Bag.path.GetEntityPrefab(PropType.bomb).GetComponent<BulletObj>();
+        bullet.costPoint = 2;
         Click(Fighter(0));
         var listed = Find(Fighter(0).BagID).GetComponentInChildren<Inventory_Prop>().Items.Select(i => (i.data.type, i.data.Count));
         Assert.Equal(new[] { (PropType.bomb, 2), (PropType.box_1, 3) }, listed);
+        Do("click 行动道具槽#1"); // more than the last point: no bomb is readied, none is left behind
+        Assert.Empty(Object.FindObjectsOfType<BombTrigger>());
+        bullet.costPoint = 1;
         Throw(-0.3f, -0.3f);
         Do("wait 0.3");
         var blast = Object.FindObjectsOfType<BombEffect>().Single();

@@ -22,8 +22,8 @@ public class Prop_Bullet : PropItem
         var obj = path.GetEntity(data, entity.transform.parent);
         obj.transform.position = entity.transform.position;
         var bullet = obj.GetComponent<BulletObj>();
-        if (bullet.costPoint > Round.activeRound.remain_point) { return; }
-        if (data.Count <= 0) { return; }
+        if (bullet.costPoint > Round.activeRound.remain_point) { Destroy(obj); return; }
+        if (data.Count <= 0) { Destroy(obj); return; }
         bullet.onShootEvent.RemoveListener(action);
         bullet.onShootEvent.AddListener(action);
         bullet.InitReady(entity.data.power, weight);
