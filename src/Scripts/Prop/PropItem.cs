@@ -37,14 +37,10 @@ public abstract class PropItem : BaseItem<PropDATA, PropType>, IPropUse
         {
             TextCount.text = data.Count.ToString();
         }
-        else
-        {
-            TextCount.text = null;
-        }
         if (data.Count <= 0 && Application.isPlaying)
         {
             Destroy(gameObject);
-            TextCount.text = null;
+            if (TextCount != null) { TextCount.text = null; }
         }
     }
 }
