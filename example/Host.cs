@@ -23,22 +23,29 @@ public static class Host
     {
         var a = line.Trim().Split(' ');
         string output = "";
-        switch (a[0])
+        try
         {
-            case "click": output = Click(a[1]); break;
-            case "key":
-                var key = Enum.Parse<KeyCode>(a[1]);
-                Engine.SetKey(key, true);
-                Engine.Frame();
-                Engine.SetKey(key, false);
-                break;
-            case "axis": Engine.SetAxis(a[1], F(a[2])); break;
-            case "mouse": Engine.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(F(a[1]), F(a[2])))); break;
-            case "down": case "up": Engine.SetMouseButton(int.Parse(a[1]), a[0] == "down"); break;
-            case "wait": for (float t = F(a[1]); t > 1e-4f; t -= 0.02f) Engine.Frame(); break;
-            case "show": output = Show(); break;
-            case "": break;
-            default: output = $"unknown command: {a[0]}\n"; break;
+            switch (a[0])
+            {
+                case "click": output = Click(a[1]); break;
+                case "key":
+                    var key = Enum.Parse<KeyCode>(a[1]);
+                    Engine.SetKey(key, true);
+                    Engine.Frame();
+                    Engine.SetKey(key, false);
+                    break;
+                case "axis": Engine.SetAxis(a[1], F(a[2])); break;
+                case "mouse": Engine.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(F(a[1]), F(a[2])))); break;
+                case "down": case "up": Engine.SetMouseButton(int.Parse(a[1]), a[0] == "down"); break;
+                case "wait": for (float t = F(a[1]); t > 1e-4f; t -= 0.02f) Engine.Frame(); break;
+                case "show": output = Show(); break;
+                case "": break;
+                default: output = $"unknown command: {a[0]}\n"; break;
+            }
+        }
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is OverflowException)
+        {
+            output = $"bad command: {line.Trim()}\n";
         }
         Engine.Frame();
         return output;

@@ -12,6 +12,7 @@ public class SaveMenuTests : Play
     {
         Directory.CreateDirectory(Saves);
         File.WriteAllText(Path.Combine(Saves, "broken.json"), "{ not json");
+        Assert.Equal("bad command: key Nope\nbad command: wait\nbad command: down x\n", Do("key Nope", "wait", "down x"));
         Do("click btn_addnew", "click btn_addnew");
         var files = Directory.GetFiles(Saves, "save*.json").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n).ToArray();
         Assert.Equal(2, files.Length);
