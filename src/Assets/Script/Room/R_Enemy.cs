@@ -4,7 +4,7 @@ public class R_Enemy:Room
 {
 
     public int test;
-    public void Gen_()
+    public void Gen_Enemy()
     {
         Random.InitState(seed);
     }

@@ -86,7 +86,7 @@ public class LineDrawer : MonoBehaviour
         }
     }
 
-    public void Init(BulletObj bullet, float power, float weight)
+    public void Init(BulletObj bullet, float power, float gravity)
     {
         DestroyLine();
         this.bulletObj = bullet;
@@ -96,7 +96,7 @@ public class LineDrawer : MonoBehaviour
         max_vec = max_drag * force;
         maxTime = force * maxTimeRatio;
 
-        this.gravity = weight;
+        this.gravity = gravity;
         init_velocity = new Vector3(0, 0, 0);
         isDragging = true;
         isReady = false;

@@ -72,7 +72,7 @@ public class Round : MonoBehaviour, IRoundState
         CharacterEntity.canOpenBag = false; //禁止角色行动时打开行动栏。
         MG.Camera_Control.inputControl = false;     //相机进入导播模式
         MG.Camera_Control.FollowFocus(target);  //聚焦单位，拉近
-        FMonitor.Create("自动导播").Condition(IRoundAction.IsActions).Delay(1f).OnComplete(EndAction).OnUpdate(() =>
+        FMonitor.Create("自动导播").Condition(IRoundAction.IsAllSettled).Delay(1f).OnComplete(EndAction).OnUpdate(() =>
         {
             var follow = MG.Camera_Control.vcamera.Follow;
             if(follow == null || !follow.GetComponent<IRoundAction>().IsAction)

@@ -19,7 +19,7 @@ public interface IRoundAction
             }
         return null;
     }
-    static bool IsActions()
+    static bool IsAllSettled()
     {
         foreach(var cur in All)
             if(cur != null && cur.IsAction)
