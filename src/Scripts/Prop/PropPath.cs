@@ -19,7 +19,7 @@ public class PropPath : BaseItemPath<PropType>
     {
         if (entityDic.TryGetValue(data.type, out GameObject entity_prefab))
         {
-            return Instantiate(entity_prefab, transform).gameObject;
+            return Instantiate(entity_prefab, transform);
         }
         return null;
     }

@@ -55,7 +55,7 @@ public class BlockObj : MonoBehaviour, ITakeDamage,IRoundAction,ITakeImpact
 
     public void UpdateHealthBar(float value)
     {
-        healthbar.transform.DOScaleX((float)value / maxHealth, 0.5f).SetEase(Ease.OutQuad)
+        healthbar.transform.DOScaleX(value / maxHealth, 0.5f).SetEase(Ease.OutQuad)
             .OnComplete(()=>
             {
                 isAction = false;

@@ -33,8 +33,7 @@ public class CharacterEntity : MonoBehaviour,ITakeDamage,ITakeImpact
     }
     private void Start()
     {
-        var bar = Instantiate(healthBar, transform.parent);
-        healthBar = bar.GetComponent<HealthBar>();
+        healthBar = Instantiate(healthBar, transform.parent);
         healthBar.followAt = transform;
         healthBar.SetLengthRate(data.maxhp/12f);
         float oy = -(GetComponent<Collider2D>().bounds.size.y / 2 + 0.2f);

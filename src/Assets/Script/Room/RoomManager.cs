@@ -77,8 +77,7 @@ public class RoomManager : MonoBehaviour,IFastTag<RoomManager>
     {
         int hash = 23;
 
-        string s = seed;
-        foreach (char c in s)
+        foreach (char c in seed)
             hash = hash * 31 + c;
 
         return hash;
@@ -123,9 +122,8 @@ public class RoomManager : MonoBehaviour,IFastTag<RoomManager>
 
                     FishTools.FMonitor.Create("首次加载动画", true).Delay(0.1f).OnComplete(() =>
                     {
-                        var j = available_nids[0];
-                        GameObject obj = graphUI.nodes[j].gameObject;
-                        scrollRect.Locate(obj.gameObject);
+                        GameObject obj = graphUI.nodes[available_nids[0]].gameObject;
+                        scrollRect.Locate(obj);
                     });
                 });
            });

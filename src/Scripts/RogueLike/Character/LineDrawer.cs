@@ -197,9 +197,8 @@ public class LineDrawer : MonoBehaviour
         init_velocity = new Vector3(dir.x, dir.y, 0) * force;
         cur_vec = init_velocity.magnitude;
 
-        float totalTime = maxTime;
         // 调整时间分段计算轨迹
-        float timeStep = totalTime / line_resolution;
+        float timeStep = maxTime / line_resolution;
         int pointCount = line_resolution + 1;
         Vector3[] points = new Vector3[pointCount];
 
