@@ -35,7 +35,7 @@ public class CharacterEntity : MonoBehaviour,ITakeDamage,ITakeImpact
     {
         healthBar = Instantiate(healthBar, transform.parent);
         healthBar.followAt = transform;
-        healthBar.SetLengthRate(data.maxhp/12f);
+        healthBar.SetLengthRate(data.maxhp / CharacterRule.baseHealth);
         float oy = -(GetComponent<Collider2D>().bounds.size.y / 2 + 0.2f);
         float ox = -(healthBar.GetComponent<Collider2D>().bounds.size.x / 2)*healthBar.transform.localScale.x;
         healthBar.offset = new Vector3(ox,oy, 0);

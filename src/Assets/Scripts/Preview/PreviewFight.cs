@@ -28,7 +28,7 @@ public class PreviewFight : MonoBehaviour
         int key = 1;
         foreach(var slot in inventory.Slots)
         {
-            slot.GetComponent<ButtonAssistor>().key = (KeyCode)(48 + key);
+            slot.GetComponent<ButtonAssistor>().key = KeyCode.Alpha0 + key;
             key++;
             if(key >= 9) key = 1;
         }
