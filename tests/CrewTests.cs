@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// Jobs 3, 18, 19 and 20: the crew, the prop bag and the character rules.
+// The crew, the prop bag and the character rules.
 public class CrewTests : Play
 {
     static Inventory_Character Crew => MG.角色仓库;

@@ -3,7 +3,7 @@ using FishTools.EasyUI;
 using UnityEngine;
 using Xunit;
 
-// Jobs 9-13 and 17: setting up a fight, deploying, turns, the action panel, launching, damage.
+// Setting up a fight, deploying, turns, the action panel, launching, damage.
 /// <summary>A fight with two fighters of the crew against the enemy roster.</summary>
 public abstract class Fight : Play
 {

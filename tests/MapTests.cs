@@ -5,7 +5,7 @@ using FishTools.Graph;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1, 4-8 and 21: the sea map, walking, the shop, the chunks, the ship and the camera.
+// The sea map, walking, the shop, the chunks, the ship and the camera.
 public class MapTests : Play
 {
     static RoomManager RM => MG.room_manager;

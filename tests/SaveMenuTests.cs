@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1, 2, 3 and 22: the save menu, starting the game, saving, settings.
+// The save menu, starting the game, saving, settings.
 public class SaveMenuTests : Play
 {
     [Fact]
